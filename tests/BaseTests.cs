@@ -25,10 +25,10 @@ namespace ScrapLauncherMobility.Tests
             Game.Load();
             changeGame?.Invoke();
             Directory.CreateDirectory("BepInEx/config");
-            File.WriteAllText(ConfigPath, settings);
-            if (settings == "")
+            File.Delete(ConfigPath);
+            if (settings != "")
             {
-                File.Delete(ConfigPath);
+                File.WriteAllText(ConfigPath, settings);
             }
             new GameObject().AddComponent<Base>().Awake();
         }
