@@ -77,19 +77,19 @@ namespace ScrapLauncherMobility
                     {
                         // Each tweak is written only when its value differs from the built-in
                         // default, so an unchanged setting leaves the game's own value in place.
-                        if (!(Duration.Value == defaultDuration))
+                        if (Duration.Value != defaultDuration)
                         {
                             // Change duration of fire
                             self.baseDuration = Duration.Value;
                         }
 
-                        if (!(MinSpread.Value == defaultMinSpread))
+                        if (MinSpread.Value != defaultMinSpread)
                         {
                             // Change min spread
                             self.minSpread = MinSpread.Value;
                         }
 
-                        if (!(MaxSpread.Value == defaultMaxSpread))
+                        if (MaxSpread.Value != defaultMaxSpread)
                         {
                             // Change max spread
                             self.maxSpread = MaxSpread.Value;
@@ -137,25 +137,25 @@ namespace ScrapLauncherMobility
             {
                 ProjectileImpactExplosion projectileImpactExplosion = rocketPrefab.GetComponent<ProjectileImpactExplosion>();
 
-                if (!(Radius.Value == defaultRadius))
+                if (Radius.Value != defaultRadius)
                 {
                     // Change explosion radius
                     projectileImpactExplosion.blastRadius = Radius.Value;
                 }
 
-                if (!(FalloffModel.Value == defaultFalloff))
+                if (FalloffModel.Value != defaultFalloff)
                 {
                     // Change falloff model
                     projectileImpactExplosion.falloffModel = FalloffModel.Value;
                 }
 
-                if (!(Damage.Value == defaultDamage))
+                if (Damage.Value != defaultDamage)
                 {
                     // Change damage
                     projectileImpactExplosion.blastDamageCoefficient = Damage.Value / 3.6f;
                 }
 
-                if (!(MaxCharges.Value == defaultStock))
+                if (MaxCharges.Value != defaultStock)
                 {
                     // Change stock
                     launcherSkillDef.baseMaxStock = MaxCharges.Value;
@@ -164,7 +164,7 @@ namespace ScrapLauncherMobility
                     launcherSkillDef.rechargeStock = MaxCharges.Value;
                 }
 
-                if (!(Cooldown.Value == defaultCooldown))
+                if (Cooldown.Value != defaultCooldown)
                 {
                     // Change cooldown
                     launcherSkillDef.baseRechargeInterval = Cooldown.Value;
