@@ -152,7 +152,7 @@ namespace ScrapLauncherMobility
                 if (Damage.Value != defaultDamage)
                 {
                     // Change damage
-                    projectileImpactExplosion.blastDamageCoefficient = Damage.Value / 3.6f;
+                    projectileImpactExplosion.blastDamageCoefficient = Damage.Value / defaultDamage;
                 }
 
                 if (MaxCharges.Value != defaultStock)
